@@ -1,0 +1,66 @@
+using System;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace EventMgmtApp
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AddEvent : ContentPage
+    {
+        public AddEvent()
+        {
+            InitializeComponent();
+        }
+       
+
+        /// <summary>
+        /// One shared Events instance is filled by the TextChanged and DateSelected handlers and is
+        /// what Add Event submits, so the last values typed on any AddEvent page are what gets
+        /// stored.
+        /// </summary>
+        private static Models.Events Obj = new Models.Events();
+        /// <summary>
+        /// Submits the shared Obj whatever its fields hold, including values never typed this time.
+        /// </summary>
+        private async void AddEvent_Clicked(object sender, EventArgs e)
+        {
+            await DBAccess.EventsAccess.AddEvent(Obj);
+            await DisplayAlert("New Event Addition", "Event Added Successfully", "OKay");
+        }
+
+        private async void Back_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PopAsync();
+        }
+
+        private void EventName_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            Obj.EventName = e.NewTextValue;
+        }
+
+        private void OrgMailId_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            Obj.OrganizerMailId = e.NewTextValue;
+        }
+
+        private void Address_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            Obj.Address = e.NewTextValue;
+        }
+
+        private void State_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            Obj.State = e.NewTextValue;
+        }
+
+        /// <summary>
+        /// Only a date change reaches Obj.Date, so leaving the picker on today never sets Obj.Date
+        /// from this page.
+        /// </summary>
+        private void DatePicker_DateSelected(object sender, DateChangedEventArgs e)
+        {
+            Obj.Date = e.NewDate;
+        }
+    }
+}

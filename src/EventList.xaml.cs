@@ -1,0 +1,72 @@
+using System;
+using System.Threading.Tasks;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using System.Linq;
+
+namespace EventMgmtApp
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class EventList : ContentPage
+    {
+        public EventList()
+        {
+            InitializeComponent();
+            LoadData();
+        }
+        
+        /// <summary>
+        /// async void, so the constructor and Refreshing continue before the list is loaded;
+        /// ItemsSource is set only after the fetch completes.
+        /// </summary>
+        private async void LoadData()
+        {
+            await DBAccess.EventsAccess.GetAllEventsinEventList();
+            LstEvent.ItemsSource = DBAccess.EventsAccess.ReturnEventGroupList();
+        }
+
+        private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            var temp = DBAccess.EventsAccess.ReturnEventGroupList();
+            var i = e.NewTextValue;
+            // StartsWith is ordinal-sensitive to case and matches only the start of the group
+            // Title; an empty search text matches every group.
+            LstEvent.ItemsSource = temp.Where(x => x.Title.StartsWith(i)).ToList();
+        }         
+
+        private void RemoveEvent_Clicked(object sender, EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// EndRefresh runs right away, before LoadData's awaited fetch finishes, so the spinner
+        /// stops while data may still be arriving.
+        /// </summary>
+        private void LstEvent_Refreshing(object sender, EventArgs e)
+        {
+            LoadData();
+            LstEvent.EndRefresh();
+        }
+
+        /// <summary>
+        /// Returns Task, not void; wiring it as an ItemSelected handler depends on that signature
+        /// being accepted by the caller.
+        /// </summary>
+        private async Task LstEvent_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            Models.Events obj = (Models.Events)e.SelectedItem;
+            await Navigation.PushAsync(new EventsPage(obj));
+        }
+
+        private async void Profile_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new ProfilePage());
+        }
+
+        private async void AddNewEvent_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new AddEvent());
+        }
+    }
+}
