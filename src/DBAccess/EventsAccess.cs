@@ -10,8 +10,8 @@ namespace EventMgmtApp.DBAccess
 {
     class EventsAccess
     {
-        private static string endpoint = "https://eventdb.documents.example:443/";
-        private static string authKey = "YOUR_AUTH_KEY";
+        private static string endpoint = Environment.GetEnvironmentVariable("EVENTDB_ENDPOINT") ?? "https://eventdb.documents.example:443/";
+        private static string authKey = Environment.GetEnvironmentVariable("EVENTDB_AUTHKEY") ?? "YOUR_AUTH_KEY";
 
         static List<Events> EventList = null;
         private static List<EventGroup> EventGroupList = new List<EventGroup>();

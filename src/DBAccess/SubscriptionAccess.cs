@@ -10,8 +10,8 @@ namespace EventMgmtApp.DBAccess
 {
     class SubscriptionAccess
     {
-        private static string endpoint = "https://eventstore.example:443/";
-        private static string authKey = "YOUR_AUTH_KEY";
+        private static string endpoint = Environment.GetEnvironmentVariable("EVENTDB_ENDPOINT") ?? "https://eventstore.example:443/";
+        private static string authKey = Environment.GetEnvironmentVariable("EVENTDB_AUTHKEY") ?? "YOUR_AUTH_KEY";
         private static DocumentClient GetClient()
         {
             return new DocumentClient(new Uri(endpoint), authKey);
