@@ -11,6 +11,7 @@ namespace EventMgmtApp
         public AddEvent()
         {
             InitializeComponent();
+            Obj.Date = EventDate.Date;
         }
        
 
@@ -55,8 +56,7 @@ namespace EventMgmtApp
         }
 
         /// <summary>
-        /// Only a date change reaches Obj.Date, so leaving the picker on today never sets Obj.Date
-        /// from this page.
+        /// A date change reaches Obj.Date here; the date the picker opens on is set by the constructor.
         /// </summary>
         private void DatePicker_DateSelected(object sender, DateChangedEventArgs e)
         {

@@ -35,8 +35,10 @@ namespace EventMgmtApp
             LstEvent.ItemsSource = temp.Where(x => x.Title.StartsWith(i)).ToList();
         }         
 
-        private void RemoveEvent_Clicked(object sender, EventArgs e)
+        private async void RemoveEvent_Clicked(object sender, EventArgs e)
         {
+            await DBAccess.EventsAccess.RemoveEvent((Models.Events)((MenuItem)sender).CommandParameter);
+            LoadData();
         }
 
         /// <summary>
@@ -50,10 +52,9 @@ namespace EventMgmtApp
         }
 
         /// <summary>
-        /// Returns Task, not void; wiring it as an ItemSelected handler depends on that signature
-        /// being accepted by the caller.
+        /// The ListView's ItemSelected handler: opens the selected event's page.
         /// </summary>
-        private async Task LstEvent_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        private async void LstEvent_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             Models.Events obj = (Models.Events)e.SelectedItem;
             await Navigation.PushAsync(new EventsPage(obj));

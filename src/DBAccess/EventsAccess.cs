@@ -69,7 +69,7 @@ namespace EventMgmtApp.DBAccess
             collection = await GetCollection(client, database);
             
             List<Events> Events = await Task.Run(() => client.CreateDocumentQuery<Events>(collection.DocumentsLink).AsEnumerable().ToList());
-            obj.id = Convert.ToString(Events.Count() + 1);
+            obj.id = Convert.ToString(Events.Select(p => Convert.ToInt32(p.id)).DefaultIfEmpty().Max() + 1);
             await UserInfoAccess.GetUsers();
             UserInfo User = UserInfoAccess.GetUserByMailId(obj.OrganizerMailId);
             if (User != null)
@@ -83,6 +83,14 @@ namespace EventMgmtApp.DBAccess
 
             var InsertObj = await client.CreateDocumentAsync(collection.SelfLink, obj);
             
+        }
+        public static async Task RemoveEvent(Events obj)
+        {
+            var client = GetClient();
+            var database = await GetDatabase(client);
+            DocumentCollection collection = await GetCollection(client, database);
+
+            await client.DeleteDocumentAsync(UriFactory.CreateDocumentUri(database.Id, collection.Id, obj.id));
         }
         public static List<EventGroup> ReturnEventGroupList()
         {
@@ -103,7 +111,7 @@ namespace EventMgmtApp.DBAccess
 
             List<string> states = Events.Select(p => p.State).Distinct().AsEnumerable().ToList();
             
-            EventGroupList.Clear();
+            EventGroupList = new List<EventGroup>();
             foreach (var s in states)
             {
                 List<Events> Elist = Events.Where(p => p.State == s).AsEnumerable().ToList();
