@@ -34,8 +34,12 @@ namespace EventMgmtApp.Tests
 
         string Register(string user, bool notify = false)
         {
-            return Do("tap 2", "type 1 First" + user, "type 2 Last" + user, $"type 3 {user}@mail.test", "type 4 " + user,
-                "type 5 pw-" + user, notify ? "tap 6" : "type 1 First" + user, "tap 7", "tap 8");
+            Do("tap 2", "type 1 First" + user, "type 2 Last" + user, $"type 3 {user}@mail.test", "type 4 " + user, "type 5 pw-" + user);
+            if (notify)
+            {
+                Do("tap 6");
+            }
+            return Do("tap 7", "tap 8");
         }
 
         string LoginAs(string user, bool notify = false)
