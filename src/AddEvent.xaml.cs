@@ -16,13 +16,12 @@ namespace EventMgmtApp
        
 
         /// <summary>
-        /// One shared Events instance is filled by the TextChanged and DateSelected handlers and is
-        /// what Add Event submits, so the last values typed on any AddEvent page are what gets
-        /// stored.
+        /// The page's own Events instance is filled by the TextChanged and DateSelected handlers and is
+        /// what Add Event submits.
         /// </summary>
-        private static Models.Events Obj = new Models.Events();
+        private Models.Events Obj = new Models.Events();
         /// <summary>
-        /// Submits the shared Obj whatever its fields hold, including values never typed this time.
+        /// Submits this page's Obj; fields never typed on it stay empty.
         /// </summary>
         private async void AddEvent_Clicked(object sender, EventArgs e)
         {

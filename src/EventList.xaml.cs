@@ -18,12 +18,13 @@ namespace EventMgmtApp
         
         /// <summary>
         /// async void, so the constructor and Refreshing continue before the list is loaded;
-        /// ItemsSource is set only after the fetch completes.
+        /// ItemsSource is set and a pull to refresh ends only after the fetch completes.
         /// </summary>
         private async void LoadData()
         {
             await DBAccess.EventsAccess.GetAllEventsinEventList();
             LstEvent.ItemsSource = DBAccess.EventsAccess.ReturnEventGroupList();
+            LstEvent.EndRefresh();
         }
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
@@ -42,13 +43,11 @@ namespace EventMgmtApp
         }
 
         /// <summary>
-        /// EndRefresh runs right away, before LoadData's awaited fetch finishes, so the spinner
-        /// stops while data may still be arriving.
+        /// LoadData ends the refresh once the list is loaded.
         /// </summary>
         private void LstEvent_Refreshing(object sender, EventArgs e)
         {
             LoadData();
-            LstEvent.EndRefresh();
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ namespace EventMgmtApp
     public partial class ProfilePage : ContentPage
     {
         static UserInfo Obj = new UserInfo();
+        System.Threading.Tasks.Task Loaded;
         public static async void Loading()
         {
             await Load();
@@ -17,7 +18,7 @@ namespace EventMgmtApp
         public static async System.Threading.Tasks.Task Load()
         {
             string username = Application.Current.Properties["LoggedUserName"].ToString();
-            await UserInfoAccess.GetUsers();
+            await UserInfoAccess.GetUsers(username);
             System.Collections.Generic.List<UserInfo> UserInfoList = new System.Collections.Generic.List<UserInfo>();
 
 
@@ -31,7 +32,7 @@ namespace EventMgmtApp
         }
         public ProfilePage()
         {
-            Loading();
+            Loaded = Load();
             InitializeComponent();
         }
         private async void Back_Clicked(object sender, System.EventArgs e)
@@ -39,8 +40,9 @@ namespace EventMgmtApp
             await Navigation.PopAsync();
         }
 
-        private void Populate_Clicked(object sender, System.EventArgs e)
+        private async void Populate_Clicked(object sender, System.EventArgs e)
         {
+            await Loaded;
             Fname.Text = Obj.FirstName;
             Lname.Text = Obj.LastName;
             EmailId.Text = Obj.EmailId;

@@ -8,7 +8,7 @@ namespace EventMgmtApp
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Registration : ContentPage
     {
-        static UserInfo Obj = new UserInfo();
+        UserInfo Obj = new UserInfo();
         public Registration()
         {
             InitializeComponent();

@@ -116,7 +116,7 @@ namespace EventMgmtApp.DBAccess
             {
                 List<Events> Elist = Events.Where(p => p.State == s).AsEnumerable().ToList();
 
-                EventGroup EGObj = new EventGroup(s,s.Substring(0, 1));
+                EventGroup EGObj = new EventGroup(s ?? "", string.IsNullOrEmpty(s) ? "" : s.Substring(0, 1));
 
                 for  (int i=0; i<(Elist.Count());i++)
                 {

@@ -72,16 +72,16 @@ namespace EventMgmtApp.DBAccess
             Database database = await GetDatabase(client);
             DocumentCollection collection = await GetCollection(client, database);
 
-            // The new id is one more than the number of documents already in the collection, so 4
-            // existing sign-ups give "5"; two sign-ups counted at the same time get the same id.
-            var Subscriptions = await Task.Run(() => client.CreateDocumentQuery<SubscriptionAccess>(collection.DocumentsLink).AsEnumerable().ToList());
+            // The new id is one more than the highest id in the collection, so ids freed by a
+            // deletion are not reused; two sign-ups counted at the same time get the same id.
+            var Subscriptions = await Task.Run(() => client.CreateDocumentQuery<EventSubscription>(collection.DocumentsLink).AsEnumerable().ToList());
             if (Subscriptions != null)
-                obj.id = Convert.ToString(Subscriptions.Count() + 1);
+                obj.id = Convert.ToString(Subscriptions.Select(p => Convert.ToInt32(p.id)).DefaultIfEmpty().Max() + 1);
             else
                 obj.id = "1";
 
             // The user list is loaded first because the lookup by user name reads from it.
-            await UserInfoAccess.GetUsers();
+            await UserInfoAccess.GetUsers(obj.UserName);
             UserInfo User = UserInfoAccess.GetUserByUserName(obj.UserName);
             // With no user of this name, UserId keeps whatever value it arrived with and the
             // sign-up is still stored.

@@ -47,13 +47,15 @@ namespace EventMgmtApp.DBAccess
             return collection;
         }
 
-        public static async Task GetUsers()
+        public static async Task GetUsers(string username = null)
         {
             var client = GetClient();
             var database = await GetDatabase(client);
             DocumentCollection collection = await GetCollection(client, database);
 
-            UserInfoList = await Task.Run(() => client.CreateDocumentQuery<UserInfo>(collection.DocumentsLink).AsEnumerable().ToList());
+            SqlQuerySpec query = username == null ? new SqlQuerySpec("SELECT * FROM c")
+                : new SqlQuerySpec("SELECT * FROM c WHERE c.UserName = @UserName", new SqlParameterCollection { new SqlParameter("@UserName", username) });
+            UserInfoList = await Task.Run(() => client.CreateDocumentQuery<UserInfo>(collection.DocumentsLink, query).AsEnumerable().ToList());
         }
 
         public static List<UserInfo> UserList()
@@ -73,7 +75,7 @@ namespace EventMgmtApp.DBAccess
 
         public static async Task Authenticate(string username, string password)
         {
-            await GetUsers();
+            await GetUsers(username);
             UserInfo User = GetUserByUserName(username);
             if (User == null)
             {

@@ -115,6 +115,8 @@ namespace EventMgmtApp.Tests
 
             Assert.Matches(@"  Wyoming \[W\]\n  2\.\d+ Rodeo \| \d\d \w{3} \d{4}\n", screen);
             Assert.Matches(@"  Utah \[U\]\n  2\.\d+ Fest \| ", screen);
+            // An event added with no state is listed under an empty title.
+            Assert.Matches(@"\n   \[\]\n  2\.\d+ Stateless \| ", Do("tap 4", "type 1 Stateless", "tap 6", "tap 7", "refresh 2"));
         }
 
         [Fact]
@@ -139,6 +141,10 @@ namespace EventMgmtApp.Tests
             Events stored = Stored<Events>("Events").Single(e => e.EventName == "Expo");
             Assert.Equal(Stored<UserInfo>("UserInfo").Single(u => u.UserName == "org").id, stored.UserId);
             Assert.Equal(DateTime.Today, stored.Date.Date);
+
+            // A second event keeps nothing that was typed for the first.
+            Do("tap 4", "type 1 Solo", "type 2 org@mail.test", "type 4 Iowa", "tap 6", "tap 7");
+            Assert.Null(Stored<Events>("Events").Single(e => e.EventName == "Solo").Address);
         }
 
         [Fact]
