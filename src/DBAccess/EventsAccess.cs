@@ -13,7 +13,6 @@ namespace EventMgmtApp.DBAccess
         private static string endpoint = Environment.GetEnvironmentVariable("EVENTDB_ENDPOINT") ?? "https://eventdb.documents.example:443/";
         private static string authKey = Environment.GetEnvironmentVariable("EVENTDB_AUTHKEY") ?? "YOUR_AUTH_KEY";
 
-        static List<Events> EventList = null;
         private static List<EventGroup> EventGroupList = new List<EventGroup>();
 
         private static DocumentClient GetClient()
@@ -29,7 +28,7 @@ namespace EventMgmtApp.DBAccess
         {
             string databaseName = "AppUseDb";
 
-            Database database = client.CreateDatabaseQuery().Where(db => db.Id == databaseName).ToArray().FirstOrDefault(); ;
+            Database database = client.CreateDatabaseQuery().Where(db => db.Id == databaseName).ToArray().FirstOrDefault();
 
             if (database == null)
             {
@@ -44,7 +43,7 @@ namespace EventMgmtApp.DBAccess
             // Get existing collection
             string collectionName = "Events";
 
-            DocumentCollection collection = client.CreateDocumentCollectionQuery(database.SelfLink).Where(col => col.Id == collectionName).ToArray().FirstOrDefault(); ;
+            DocumentCollection collection = client.CreateDocumentCollectionQuery(database.SelfLink).Where(col => col.Id == collectionName).ToArray().FirstOrDefault();
 
             if (collection == null)
             {
@@ -65,8 +64,7 @@ namespace EventMgmtApp.DBAccess
             var client = GetClient();
             var database = await GetDatabase(client);
             // Get Collection for insertion,Create if not found
-            DocumentCollection collection = null;
-            collection = await GetCollection(client, database);
+            DocumentCollection collection = await GetCollection(client, database);
             
             List<Events> Events = await Task.Run(() => client.CreateDocumentQuery<Events>(collection.DocumentsLink).AsEnumerable().ToList());
             obj.id = Convert.ToString(Events.Select(p => Convert.ToInt32(p.id)).DefaultIfEmpty().Max() + 1);
@@ -81,7 +79,7 @@ namespace EventMgmtApp.DBAccess
                 obj.UserId = "0";
             }
 
-            var InsertObj = await client.CreateDocumentAsync(collection.SelfLink, obj);
+            await client.CreateDocumentAsync(collection.SelfLink, obj);
             
         }
         public static async Task RemoveEvent(Events obj)
@@ -103,18 +101,17 @@ namespace EventMgmtApp.DBAccess
             var client = GetClient();
             var database = await GetDatabase(client);
             // Get Collection, Create if not found
-            DocumentCollection collection = null;
-            collection = await GetCollection(client, database);
+            DocumentCollection collection = await GetCollection(client, database);
 
             List<Events> Events = await Task.Run(() => client.CreateDocumentQuery<Events>(collection.DocumentsLink).AsEnumerable().ToList());
 
 
-            List<string> states = Events.Select(p => p.State).Distinct().AsEnumerable().ToList();
+            List<string> states = Events.Select(p => p.State).Distinct().ToList();
             
             EventGroupList = new List<EventGroup>();
             foreach (var s in states)
             {
-                List<Events> Elist = Events.Where(p => p.State == s).AsEnumerable().ToList();
+                List<Events> Elist = Events.Where(p => p.State == s).ToList();
 
                 EventGroup EGObj = new EventGroup(s ?? "", string.IsNullOrEmpty(s) ? "" : s.Substring(0, 1));
 

@@ -34,10 +34,9 @@ namespace EventMgmtApp.DBAccess
             else
             {
                 database = new Database { Id = databaseName };
-                Microsoft.Azure.Documents.Client.ResourceResponse<Database> response = await client.CreateDatabaseAsync(database);
                 // The response converts to the created resource, which carries the server-assigned
                 // links needed later.
-                database = response;
+                database = await client.CreateDatabaseAsync(database);
             }
 
             return database;
@@ -56,8 +55,7 @@ namespace EventMgmtApp.DBAccess
             }
             else
             {
-                Microsoft.Azure.Documents.Client.ResourceResponse<DocumentCollection> response = await client.CreateDocumentCollectionAsync(database.SelfLink, new DocumentCollection { Id = collectionName });
-                collection = response;
+                collection = await client.CreateDocumentCollectionAsync(database.SelfLink, new DocumentCollection { Id = collectionName });
 
             }
 
@@ -89,7 +87,7 @@ namespace EventMgmtApp.DBAccess
             {
                 obj.UserId = User.id;
             }
-            Microsoft.Azure.Documents.Client.ResourceResponse<Document> InsertObj = await client.CreateDocumentAsync(
+            await client.CreateDocumentAsync(
             collection.SelfLink,
             obj);
         }
