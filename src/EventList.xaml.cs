@@ -1,5 +1,4 @@
 using System;
-using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -29,11 +28,11 @@ namespace EventMgmtApp
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var temp = DBAccess.EventsAccess.ReturnEventGroupList();
-            var i = e.NewTextValue;
+            var groups = DBAccess.EventsAccess.ReturnEventGroupList();
+            var searchText = e.NewTextValue;
             // StartsWith is ordinal-sensitive to case and matches only the start of the group
             // Title; an empty search text matches every group.
-            LstEvent.ItemsSource = temp.Where(x => x.Title.StartsWith(i)).ToList();
+            LstEvent.ItemsSource = groups.Where(x => x.Title.StartsWith(searchText)).ToList();
         }         
 
         private async void RemoveEvent_Clicked(object sender, EventArgs e)

@@ -11,19 +11,11 @@ namespace EventMgmtApp
     {
         static UserInfo Obj = new UserInfo();
         System.Threading.Tasks.Task Loaded;
-        public static async void Loading()
-        {
-            await Load();
-        }
         public static async System.Threading.Tasks.Task Load()
         {
             string username = Application.Current.Properties["LoggedUserName"].ToString();
             await UserInfoAccess.GetUsers(username);
-            System.Collections.Generic.List<UserInfo> UserInfoList = new System.Collections.Generic.List<UserInfo>();
-
-
-            
-             UserInfoList = UserInfoAccess.UserList();
+            System.Collections.Generic.List<UserInfo> UserInfoList = UserInfoAccess.UserList();
             
              Obj = UserInfoList.Where(p => p.UserName == username).FirstOrDefault();
          
